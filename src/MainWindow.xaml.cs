@@ -218,6 +218,7 @@ namespace BELSADEX.KeyboardAssistant
 
         private void Storyboard_Completed(object sender, EventArgs e)
         {
+            mainWindow.Hide();
         }
     }
 }
