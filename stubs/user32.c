@@ -82,7 +82,7 @@ int ToAscii(unsigned virtualKey, unsigned scanCode, const unsigned char *keyStat
     return 1;
 }
 
-/* A hook that returns non-zero without passing the message on swallows it. */
+/* The message reaches the application when the last hook passes it on and the first returns 0. */
 int DeliverKeyMessage(int code, int message, int virtualKey, int scanCode)
 {
     KeyboardHookStruct data = { virtualKey, scanCode, 0, 0, 0 };
