@@ -21,7 +21,7 @@ namespace BELSADEX.KeyboardAssistant
     {
         [DllImport("user32.dll", EntryPoint = "GetKeyState")]
         public static extern short GetKeyState(int pbKeyState);
-        [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
+        [DllImport("user32.dll", EntryPoint = "SetWindowLong", SetLastError = true)]
         public static extern int SetWindowLong(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
         [DllImport("user32.dll", EntryPoint = "GetWindowLong")]
         public static extern IntPtr GetWindowLong(IntPtr hWnd, int nIndex);
