@@ -78,6 +78,7 @@ namespace BELSADEX.KeyboardAssistant
                                 this.KeyDownEvent(keyData);
                             }
                             byte[] keyState = new byte[256];
+                            User32.GetKeyboardState(keyState);
                             byte[] inBuffer = new byte[2];
                             // KeyPressEvent fires only when ToAscii yields exactly one character.
                             // Dead keys and keys without a character raise nothing.

@@ -1,9 +1,10 @@
 /* Stand-in for Windows' user32.dll, so that KeyboardListener runs under Mono on Linux: a chain of
-   low-level keyboard hooks and ToAscii. DeliverKeyMessage, which tests alone call, hands a key
-   message to the chain's first hook, as the system does, and says whether it reached the
-   application. */
+   low-level keyboard hooks, the key state and ToAscii. DeliverKeyMessage, which tests alone call,
+   hands a key message to the chain's first hook, as the system does, and says whether it reached
+   the application. */
 #include <stdint.h>
 #include <stdlib.h>
+#include <string.h>
 
 #define WH_KEYBOARD_LL 13
 
@@ -28,6 +29,7 @@ typedef struct Hook
 static Hook *chain;
 static int lastId;
 static int reachedApplication;
+static unsigned char keys[256];
 
 int SetWindowsHookEx(int idHook, HookProc proc, void *module, int threadId)
 {
@@ -70,7 +72,14 @@ int CallNextHookEx(int id, int code, intptr_t wParam, intptr_t lParam)
     return 0;
 }
 
-/* Letters (lower case: no shift or Caps Lock in the key state), digits and space. */
+/* The high bit of a key is set while it is down. */
+int GetKeyboardState(unsigned char *keyState)
+{
+    memcpy(keyState, keys, sizeof keys);
+    return 1;
+}
+
+/* Letters (lower case: Shift and Caps Lock in the key state are not read), digits and space. */
 int ToAscii(unsigned virtualKey, unsigned scanCode, const unsigned char *keyState, unsigned short *buffer, unsigned flags)
 {
     if (virtualKey >= 'A' && virtualKey <= 'Z')
@@ -82,7 +91,8 @@ int ToAscii(unsigned virtualKey, unsigned scanCode, const unsigned char *keyStat
     return 1;
 }
 
-/* The message reaches the application when the last hook passes it on and the first returns 0. */
+/* The message reaches the application when the last hook passes it on and the first returns 0;
+   the hooks see the key state from before it. */
 int DeliverKeyMessage(int code, int message, int virtualKey, int scanCode)
 {
     KeyboardHookStruct data = { virtualKey, scanCode, 0, 0, 0 };
@@ -90,5 +100,6 @@ int DeliverKeyMessage(int code, int message, int virtualKey, int scanCode)
         return 1;
     reachedApplication = 0;
     int result = chain->proc(code, message, (intptr_t)&data);
+    keys[virtualKey & 0xFF] = message & 1 ? 0 : 0x80;
     return reachedApplication && result == 0;
 }

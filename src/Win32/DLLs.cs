@@ -21,6 +21,9 @@ namespace Windows.Utility.Win32.API.DLLs
         public static extern int CallNextHookEx(int idHook, int nCode, IntPtr wParam, IntPtr lParam);
 
         [DllImport("user32.dll")]
+        public static extern bool GetKeyboardState(byte[] pbKeyState);
+
+        [DllImport("user32.dll")]
         public static extern int ToAscii(int uVirtKey, int uScanCode, byte[] lpbKeyState, byte[] lpwTransKey, int fuState);
     }
 
