@@ -20,7 +20,7 @@ namespace BELSADEX.KeyboardAssistant
         /// The delegate is held in a field so the garbage collector does not collect it while
         /// native code still holds the callback pointer.
         /// </summary>
-        private Windows.Utility.Win32.API.Structs.WindowProc keyboarHookProcedure;
+        private Windows.Utility.Win32.API.Structs.WindowProc keyboardHookProcedure;
         public KeyboardListener()
         {
 
@@ -38,9 +38,9 @@ namespace BELSADEX.KeyboardAssistant
             // Start does nothing while a hook is installed, so repeated calls do not stack hooks.
             if (hookID == 0)
             {
-                this.keyboarHookProcedure = new Windows.Utility.Win32.API.Structs.WindowProc(WinPorc);
+                this.keyboardHookProcedure = new Windows.Utility.Win32.API.Structs.WindowProc(KeyboardHookProc);
                 this.hookID = User32.SetWindowsHookEx((int)Windows.Utility.Win32.API.DLLs.User32.HookType.WH_KEYBOARD_LL,
-                                                      this.keyboarHookProcedure,
+                                                      this.keyboardHookProcedure,
                                                       Kernel32.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
             }
             if (hookID == 0)
@@ -58,7 +58,7 @@ namespace BELSADEX.KeyboardAssistant
         public event Action<Keys> KeyDownEvent;
         public event Action<char> KeyPressEvent;
         public event Action<Keys> KeyUpEvent;
-        int WinPorc(int code, IntPtr wParam, IntPtr lParam)
+        int KeyboardHookProc(int code, IntPtr wParam, IntPtr lParam)
         {
             // Negative codes must be passed straight on without processing, as the hook contract
             // requires.
