@@ -20,7 +20,7 @@ namespace BELSADEX.KeyboardAssistant
     public partial class MainWindow : Window
     {
         [DllImport("user32.dll", EntryPoint = "GetKeyState")]
-        public static extern short GetKeyState(int pbKeyState);
+        public static extern short GetKeyState(int nVirtKey);
         [DllImport("user32.dll", EntryPoint = "SetWindowLong", SetLastError = true)]
         public static extern int SetWindowLong(IntPtr hwnd, int nIndex, IntPtr dwNewLong);
         [DllImport("user32.dll", EntryPoint = "GetWindowLong")]
@@ -28,7 +28,7 @@ namespace BELSADEX.KeyboardAssistant
         [DllImport("user32.dll")]
         private static extern bool SetWindowPos(
     IntPtr hWnd,                 // window handle
-    IntPtr hWndlnsertAfter,    // placement-order handle
+    IntPtr hWndInsertAfter,    // placement-order handle
     int X,                     // horizontal position
     int Y,                     // vertical position
     int cx,                    // width
@@ -99,20 +99,20 @@ namespace BELSADEX.KeyboardAssistant
 
 
         }
-        IntPtr V = (IntPtr)128;
+        IntPtr WS_EX_TOOLWINDOW = (IntPtr)128;
         void HideAltTab()
         {
-            WindowInteropHelper PDF417 = new WindowInteropHelper(this);
-            IntPtr SourceInitial = MainWindow.GetWindowLong(PDF417.Handle, -20);
-            SetWindowLong(PDF417.Handle, -20, (IntPtr)128);
+            WindowInteropHelper helper = new WindowInteropHelper(this);
+            IntPtr extendStyle = MainWindow.GetWindowLong(helper.Handle, -20);
+            SetWindowLong(helper.Handle, -20, (IntPtr)128);
             
 
         }
         private void MainWindow_SourceInitialized(object sender, EventArgs e)
         {
-            // Hiding, image loading and the polling thread are all set up only when LostInputFoucs
+            // Hiding, image loading and the polling thread are all set up only when LostInputFocus
             // returns true.
-            if (LostInputFoucs())
+            if (LostInputFocus())
             {
                 mainWindow.Hide();
                 
@@ -132,7 +132,7 @@ namespace BELSADEX.KeyboardAssistant
                 }
             }
         }
-        bool LostInputFoucs()
+        bool LostInputFocus()
         {
             WindowInteropHelper helper = new WindowInteropHelper(this);
             IntPtr WindowHandle = helper.Handle;
@@ -164,8 +164,8 @@ namespace BELSADEX.KeyboardAssistant
         {          
             while (true)
             {
-                short ct = GetKeyState(20);
-                switch (ct)
+                short keyState = GetKeyState(20);
+                switch (keyState)
                 {
                     case 0:
                         CapsLockPassed = false;
