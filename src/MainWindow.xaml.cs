@@ -91,8 +91,8 @@ namespace BELSADEX.KeyboardAssistant
             screenHeight = SystemParameters.PrimaryScreenHeight;
             // Centred horizontally, with the top edge at 65% of the primary screen height. For
             // example, a 1280x800 screen and a 200-wide window give Left 540 and Top 520.
-            mainWindow.Left = (int)((screenWidth * 0.5 - this.Width * 0.5));
-            mainWindow.Top = (int)((screenHeight * 0.65f));
+            mainWindow.Left = (int)(screenWidth * 0.5 - this.Width * 0.5);
+            mainWindow.Top = (int)(screenHeight * 0.65f);
             SourceInitialized += new EventHandler(MainWindow_SourceInitialized);
             Closed += MainWindow_Closed;
 
@@ -104,7 +104,7 @@ namespace BELSADEX.KeyboardAssistant
         {
             WindowInteropHelper helper = new WindowInteropHelper(this);
             IntPtr extendStyle = MainWindow.GetWindowLong(helper.Handle, -20);
-            SetWindowLong(helper.Handle, -20, (IntPtr)128);
+            SetWindowLong(helper.Handle, -20, WS_EX_TOOLWINDOW);
             
 
         }
@@ -136,9 +136,9 @@ namespace BELSADEX.KeyboardAssistant
         {
             WindowInteropHelper helper = new WindowInteropHelper(this);
             IntPtr WindowHandle = helper.Handle;
-            int extendStyle = SetWindowLong(WindowHandle, -20, (IntPtr)128);
+            int extendStyle = SetWindowLong(WindowHandle, -20, WS_EX_TOOLWINDOW);
             extendStyle = Marshal.GetLastWin32Error();
-            return  extendStyle == 0 ? true : false;
+            return extendStyle == 0;
            
         }
 
@@ -164,7 +164,7 @@ namespace BELSADEX.KeyboardAssistant
         {          
             while (true)
             {
-                short keyState = GetKeyState(20);
+                short keyState = GetKeyState((int)Keys.CapsLock);
                 switch (keyState)
                 {
                     case 0:
@@ -205,7 +205,7 @@ namespace BELSADEX.KeyboardAssistant
 
             WindowInteropHelper helper = new WindowInteropHelper(this);
             IntPtr WindowHandle = helper.Handle;
-            SetWindowPos(WindowHandle, new IntPtr(0), 0, 0, 0, 0, 1043u);
+            SetWindowPos(WindowHandle, IntPtr.Zero, 0, 0, 0, 0, 1043u);
             Storyboard storyBoard = this.Resources["WindowStoryboard"] as Storyboard;
             mainWindow.Show();
             // Stopping before Begin restarts the storyboard from the start when a new change
