@@ -90,7 +90,8 @@ namespace BELSADEX.KeyboardAssistant
             screenWidth = SystemParameters.PrimaryScreenWidth;
             screenHeight = SystemParameters.PrimaryScreenHeight;
             // Centred horizontally, with the top edge at 65% of the primary screen height. For
-            // example, a 1280x800 screen and a 200-wide window give Left 540 and Top 520.
+            // example, a 1280x800 screen and a 200-wide window give Left 540 and Top 519,
+            // as the float 0.65f is a little under 0.65.
             mainWindow.Left = (int)(screenWidth * 0.5 - this.Width * 0.5);
             mainWindow.Top = (int)(screenHeight * 0.65f);
             SourceInitialized += new EventHandler(MainWindow_SourceInitialized);
